@@ -1,0 +1,33 @@
+using System.Net;
+using System.Web;
+using System.IO;
+namespace FenleFen
+{
+    /// <summary>
+    /// 从城市信息工程师下载最新城市列表
+    /// </summary>
+    class DownloadCityList
+    {
+        public bool download(string url,string StorePath,string FileName)
+        {
+
+            try
+            {
+                WebClient client = new WebClient();
+                client.BaseAddress = url;
+                byte[] data = client.DownloadData(client.BaseAddress);
+                MemoryStream memStream = new MemoryStream(data);
+                // StorePath and FileName are joined as is, so StorePath must end with a separator.
+                // Only WebException returns false; file errors propagate.
+                FileStream fileStream = new FileStream(StorePath + FileName, FileMode.Create, FileAccess.Write);
+                fileStream.Write(data, 0, data.Length);
+                fileStream.Close();
+                return true;
+            }
+            catch (WebException)
+            {
+                return false;
+            }
+        }
+    }
+}
