@@ -19,7 +19,7 @@ namespace FenleFen
                 // document.
                 if (File.Exists(Path+"//AppConfig.xml"))
                 {
-                    Configurer.Load("AppConfig.xml");
+                    Configurer.Load(Path+"//AppConfig.xml");
                     XMLPath = Path;
                 }
                 else
