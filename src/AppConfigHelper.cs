@@ -15,8 +15,8 @@ namespace FenleFen
         {
             try
             {
-                // A missing file only shows a message; the object is still built with an empty
-                // document.
+                // A missing file shows a message; the object is still built, with an empty
+                // DefaultCity that SetDefaultCity can save.
                 if (File.Exists(Path+"//AppConfig.xml"))
                 {
                     Configurer.Load(Path+"//AppConfig.xml");
@@ -25,6 +25,7 @@ namespace FenleFen
                 else
                 {
                     MessageBox.Show("未找到配置文件！");
+                    Configurer.LoadXml("<Default><DefaultCity></DefaultCity></Default>");
                 }
             }
             catch (FileLoadException ex1)

@@ -13,15 +13,18 @@ namespace FenleFen
 
             try
             {
-                WebClient client = new WebClient();
-                client.BaseAddress = url;
-                byte[] data = client.DownloadData(client.BaseAddress);
-                MemoryStream memStream = new MemoryStream(data);
-                // StorePath and FileName are joined as is, so StorePath must end with a separator.
-                // Only WebException returns false; file errors propagate.
-                FileStream fileStream = new FileStream(StorePath + FileName, FileMode.Create, FileAccess.Write);
-                fileStream.Write(data, 0, data.Length);
-                fileStream.Close();
+                using (WebClient client = new WebClient())
+                {
+                    client.BaseAddress = url;
+                    byte[] data = client.DownloadData(client.BaseAddress);
+                    MemoryStream memStream = new MemoryStream(data);
+                    // StorePath and FileName are joined as is, so StorePath must end with a separator.
+                    // Only WebException returns false; file errors propagate.
+                    using (FileStream fileStream = new FileStream(StorePath + FileName, FileMode.Create, FileAccess.Write))
+                    {
+                        fileStream.Write(data, 0, data.Length);
+                    }
+                }
                 return true;
             }
             catch (WebException)

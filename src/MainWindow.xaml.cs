@@ -99,7 +99,8 @@ namespace FenleFen
             }
             catch (Exception ex)
             {
-                throw ex;
+                // Nothing handles an exception on this thread, so it is shown, not rethrown.
+                MessageBox.Show(ex.Message);
             }
 
         }
@@ -112,6 +113,12 @@ namespace FenleFen
         public void RefreshWeather()
         {
             tbCity.Text = City;
+            // A city the page doesn't know leaves every condition empty, and no image is named "D.png".
+            if (Pusher.FiveDays[0].dCondition == "")
+            {
+                MessageBox.Show("未找到" + City + "的天气！");
+                return;
+            }
             int hour = TimeFormater.FormatInt(1);
             #region 显示天气图片
                 // Hours 7 to 17 use day data; 6 and 18 count as night.

@@ -166,6 +166,8 @@ namespace FenleFen
         {
             // A download failure propagates before anything is written.
             FetchWeather(City);
+            // The document is reused, so what an earlier call wrote is cleared first.
+            OutputDoc.RemoveAll();
             XmlDeclaration declaration = OutputDoc.CreateXmlDeclaration("1.0", "GB2312", null);
             OutputDoc.AppendChild(declaration);
             XmlComment Riddle = OutputDoc.CreateComment("用于保存未来五天天气状况  WeatherPusher Build v1.0 by @H521工作室");

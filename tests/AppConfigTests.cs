@@ -13,6 +13,7 @@ namespace FenleFen.Tests
         public void Dispose()
         {
             Directory.Delete(folder, true);
+            File.Delete(folder + "\\AppConfig.XML");
         }
 
         private AppConfigHelper HelperWithCity(string city)
@@ -45,15 +46,18 @@ namespace FenleFen.Tests
             TextWriter stderr = Console.Error;
             StringWriter shown = new StringWriter();
             Console.SetError(shown);
+            AppConfigHelper helper;
             try
             {
-                new AppConfigHelper(folder);
+                helper = new AppConfigHelper(folder);
             }
             finally
             {
                 Console.SetError(stderr);
             }
             Assert.Contains("未找到配置文件！", shown.ToString());
+            // 主窗口随后读默认城市
+            Assert.Equal("", helper.GetDefaultCity());
         }
     }
 }

@@ -143,7 +143,10 @@ namespace FenleFen.Tests
         {
             Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             string savePath = Path.Combine(folder, "weather");
-            Assert.True(new WeatherPusher().CreateXML("广州", savePath));
+            WeatherPusher pusher = new WeatherPusher();
+            Assert.True(pusher.CreateXML("北京", savePath));
+            // 同一个 WeatherPusher 再写一次
+            Assert.True(pusher.CreateXML("广州", savePath));
 
             XmlDocument saved = new XmlDocument();
             saved.Load(savePath + "\\FiveDaysWeather.XML");
