@@ -17,7 +17,6 @@ namespace FenleFen
                 {
                     client.BaseAddress = url;
                     byte[] data = client.DownloadData(client.BaseAddress);
-                    MemoryStream memStream = new MemoryStream(data);
                     // StorePath and FileName are joined as is, so StorePath must end with a separator.
                     // Only WebException returns false; file errors propagate.
                     using (FileStream fileStream = new FileStream(StorePath + FileName, FileMode.Create, FileAccess.Write))
