@@ -170,8 +170,8 @@ namespace FenleFen
             OutputDoc.RemoveAll();
             XmlDeclaration declaration = OutputDoc.CreateXmlDeclaration("1.0", "GB2312", null);
             OutputDoc.AppendChild(declaration);
-            XmlComment Riddle = OutputDoc.CreateComment("用于保存未来五天天气状况  WeatherPusher Build v1.0 by @H521工作室");
-            OutputDoc.AppendChild(Riddle);
+            XmlComment comment = OutputDoc.CreateComment("用于保存未来五天天气状况  WeatherPusher Build v1.0 by @H521工作室");
+            OutputDoc.AppendChild(comment);
             XmlElement ElementWeather = OutputDoc.CreateElement("Weather");
             OutputDoc.AppendChild(ElementWeather);
             for (int i = 0; i <= 4; i++ )
