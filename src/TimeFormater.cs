@@ -53,12 +53,9 @@ namespace FenleFen
             switch (Unit)
             {
                 case 1:
-                    NowTime = DateTime.Now.Hour.ToString();
-                    // Returns hour 0 to 23 or minute 0 to 59; both fit Int16.
-                    return Convert.ToInt16(NowTime);
+                    return DateTime.Now.Hour;
                 case 2:
-                    NowTime = DateTime.Now.Minute.ToString();
-                    return Convert.ToInt16(NowTime);
+                    return DateTime.Now.Minute;
                 default :
                     return 0;
             }
